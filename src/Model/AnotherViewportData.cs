@@ -1,0 +1,62 @@
+using Autodesk.Revit.DB;
+using Zenvavan.TalvaVel.Tools.Model;
+using System.IO;
+using Autodesk.Revit.UI;
+using System.Windows;
+
+namespace Zenvavan.TalvaVel.Tools.Export.Model
+{
+    /// <summary>
+    /// Exports a single view to DXF next to the target file and appends its model-space entities to
+    /// the DXF at dwxfPath.
+    /// </summary>
+    class AnotherViewportData
+    {
+        private readonly Document doc;
+        private readonly FileInfo dwxfPath;
+        public AnotherViewportData(Document doc, FileInfo dwxfPath)
+        {
+            this.doc = doc;
+            this.dwxfPath = dwxfPath;
+        }
+
+
+        //dxf
+        public void CreateExport(View view)
+        {
+
+            var dxfOptions = new DXFExportOptions
+            {
+
+                FileVersion = ACADVersion.R2013,
+            };
+            // The file is written to the directory of dwxfPath under the view name, so a later
+            // export of a view with the same name overwrites it.
+            doc.Export(dwxfPath.DirectoryName, view.Name + ".dxf", new[] { view.Id }, dxfOptions);
+
+            MessageBox.Show(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf"));
+            MessageBox.Show(File.Exists(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf")) ? "yes" : "no");
+            MessageBox.Show(netDxf.DxfDocument.CheckDxfFileVersion(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf"), out bool isBin).ToString());
+
+            var dxf1 = netDxf.DxfDocument.Load(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf"));
+            MessageBox.Show("-0-");
+            MessageBox.Show(dxf1.ToString());
+            // Only entities referenced by the Model layout are carried over; other referenced
+            // objects are dropped by the type check below.
+            var data = dxf1.Layouts.GetReferences("Model");
+            MessageBox.Show(data.Count.ToString());
+            netDxf.DxfDocument dxf2 = netDxf.DxfDocument.Load(dwxfPath.FullName);
+
+            foreach (netDxf.DxfObject item in data)
+            {
+                if (item is netDxf.Entities.EntityObject ent)
+                {
+                    dxf2.AddEntity(ent);
+                }
+            }
+            // Saving overwrites the target file in place.
+            dxf2.Save(dwxfPath.FullName);
+
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace Zenvavan.TalvaVel.Tools.Export.Model
+{
+    /// <summary>
+    /// Тип грани
+    /// </summary>
+    public enum TypeLine
+    {
+        /// <summary>
+        /// Прямая 
+        /// </summary>
+        Line,
+
+        /// <summary>
+        /// Дуга
+        /// </summary>
+        Arc,
+
+        /// <summary>
+        /// Неопределенный вид
+        /// </summary>
+        None
+    }
+}
