@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Zenvavan.TalvaVel.Tools.Area.Model
+{
+    public class AreaCategory
+    {
+        public List<AreaGroup> AreaGroups { get; set; }
+    }
+}
