@@ -140,9 +140,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                         TitleBlockBoundingBox = boundingBoxEntryPoints,
                         Viewports = viewports
                     };
-                    // Example: viewport detail number 200 with ScaleSheet 10 gives 200 / 10 / 10 =
+                    // Example: viewport view scale 200 with ScaleSheet 10 gives 200 / 10 / 10 =
                     // 2; with no viewport or no value the ratio is 1.
-                    sheetData.ScaleRatio = viewports.FirstOrDefault()?.get_Parameter(BuiltInParameter.VIEWPORT_DETAIL_NUMBER)?.AsInteger() is int viewScale? viewScale / sheetData.ScaleSheet / sheetData.ScaleSheet:1;
+                    sheetData.ScaleRatio = viewports.FirstOrDefault()?.get_Parameter(BuiltInParameter.VIEWPORT_ATTACHED_VIEWSCALE)?.AsInteger() is int viewScale? viewScale / sheetData.ScaleSheet / sheetData.ScaleSheet:1;
                     sheetDatas.Add(sheetData);
                 }
                 if (sheetDatas.Count > 0)

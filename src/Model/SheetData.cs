@@ -91,10 +91,4 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             }
         }
     }
-
-    public class Line
-    {
-        public XYZ Start { get; set; }
-        public XYZ End { get; set; }
-    }
 }

@@ -2,6 +2,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 {
     /// <summary>
     /// Тип грани
+    /// Kind of curve segment used for exported geometry.
     /// </summary>
     public enum TypeLine
     {
@@ -18,6 +19,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         /// <summary>
         /// Неопределенный вид
         /// </summary>
-        None
+        None,
+        Tesselete
     }
 }

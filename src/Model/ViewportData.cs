@@ -445,7 +445,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             // pass, and Areas and blocks grow in query order.
             for (var i = 0; areas.Count() > i; i++)
             {
-                if (areas.ElementAt(i) is Area area)
+                if (areas.ElementAt(i) is Autodesk.Revit.DB.Area area)
                 {
                     SpatialElementBoundaryOptions spOptions = new SpatialElementBoundaryOptions();
                     IList<IList<BoundarySegment>> boundarys = area.GetBoundarySegments(spOptions);
@@ -860,7 +860,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         /// Создает блок помещения
         /// </summary>
         /// <returns>Возвращает созданный блок</returns>
-        private BlockBase CreateAreaBlock(ProjectType projectType, ViewPlan view, Transform x, XYZ vv, Area ar)
+        private BlockBase CreateAreaBlock(ProjectType projectType, ViewPlan view, Transform x, XYZ vv, Autodesk.Revit.DB.Area ar)
         {
             // Throws if the area has no location point. Areas without one are filtered out earlier
             // by the area-value check.
