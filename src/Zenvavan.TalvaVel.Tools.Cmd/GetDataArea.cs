@@ -26,7 +26,7 @@ namespace Zenvavan.TalvaVel.Tools.Cmd
             if (schema == null)
                 return null;
             Entity entity = doc.ProjectInformation.GetEntity(schema);
-            if (entity == null || !entity.IsValid())
+            if (!entity.IsValid())
                 return null;
             return new DataArea
             {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using Autodesk.Revit.DB;
 using Zenvavan.Operation;
-using Zenvavan.Service;
 using Zenvavan.TalvaVel.Tools.Cmd;
 using Zenvavan.TalvaVel.Tools.Model;
 using Zenvavan.TalvaVel.Tools.Model.Parameter;
@@ -34,7 +33,8 @@ namespace Zenvavan.TalvaVel.Tools.Setting.Cmd
             foreach (ViewPlan plan in plans)
             {
                 DataView dataView = new GetDataView(plan).Execute();
-                dataView.Parameters[ListOfParameters.Get.CacheFloorElevation.Guid] = ToText(plan.GenLevel.Elevation.FootToMm() / 1000);
+                // The level's elevation is its absolute height over a base of 0.
+                dataView.Parameters[ListOfParameters.Get.CacheFloorElevation.Guid] = new GetAbsoluteHeight(doc, plan, 0).Execute();
                 if (coordinates != null)
                 {
                     dataView.Parameters[ListOfParameters.Get.CacheX.Guid] = ToText(coordinates[0]);
