@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
@@ -49,9 +48,28 @@ namespace Example
                 GenLevel = new Level(doc),
                 CropBox = new BoundingBoxXYZ { Min = new XYZ(-5, -5, 0), Max = new XYZ(25, 15, 0) }
             };
+            // The view parameters that every Revit plan carries.
+            plan.AddParameter(new Parameter(BuiltInParameter.VIEWER_VOLUME_OF_INTEREST_CROP, ElementId.InvalidElementId));
+            plan.AddParameter(new Parameter(BuiltInParameter.VIEWER_MODE, 0));
+            plan.AddParameter(new Parameter(BuiltInParameter.PLAN_VIEW_SCALE, 100));
+            plan.AddParameter(new Parameter(BuiltInParameter.VIEWER_CROP_REGION, 1));
+            plan.AddParameter(new Parameter(BuiltInParameter.VIEWER_CROP_REGION_VISIBLE, 1));
+            plan.AddParameter(new Parameter(BuiltInParameter.VIEW_SHOWNOTES, 0));
+            // The project's survey point, in feet.
+            var surveyPoint = new BasePoint(doc) { IsShared = true };
+            surveyPoint.AddParameter(new Parameter(BuiltInParameter.BASEPOINT_EASTWEST_PARAM, 180000 / 0.3048));
+            surveyPoint.AddParameter(new Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM, 660000 / 0.3048));
+            surveyPoint.AddParameter(new Parameter(BuiltInParameter.BASEPOINT_ELEVATION_PARAM, 780 / 0.3048));
             new Viewport(doc) { Name = plan.Name, ViewId = plan.Id, OwnerViewId = sheet.Id, BoxCenter = new XYZ(1, 0.5, 0) };
-            AddArea(doc, plan, XYZ.Zero, "Living", "1");
-            AddArea(doc, plan, new XYZ(10, 0, 0), "Balcony", "1");
+
+            // Two 10 by 10 ft areas side by side, bounded by area boundary lines: a 20 by 10 ft outline and
+            // the shared edge, drawn once, which ends on the outline's bottom and top lines.
+            var corners = new[] { XYZ.Zero, new XYZ(20, 0, 0), new XYZ(20, 10, 0), new XYZ(0, 10, 0) };
+            for (int i = 0; i < corners.Length; i++)
+                doc.Create.NewAreaBoundaryLine(plan.SketchPlane, Line.CreateBound(corners[i], corners[(i + 1) % corners.Length]), plan);
+            doc.Create.NewAreaBoundaryLine(plan.SketchPlane, Line.CreateBound(new XYZ(10, 0, 0), new XYZ(10, 10, 0)), plan);
+            AddArea(doc, plan, new XYZ(5, 5, 0), "Living", "1");
+            AddArea(doc, plan, new XYZ(15, 5, 0), "Balcony", "1");
 
             doc.ActiveView = sheet;
             var commandData = new ExternalCommandData { Application = new UIApplication(new UIDocument(doc)) };
@@ -70,19 +88,11 @@ namespace Example
         }
 
         /// <summary>
-        /// A 10 by 10 ft area with its corner at corner, bounded by area boundary lines.
+        /// A 100 sq ft area of the plan at point, bounded by the plan's area boundary lines.
         /// </summary>
-        private static void AddArea(Document doc, ViewPlan plan, XYZ corner, string code, string apartment)
+        private static void AddArea(Document doc, ViewPlan plan, XYZ point, string code, string apartment)
         {
-            var points = new[] { corner, corner + new XYZ(10, 0, 0), corner + new XYZ(10, 10, 0), corner + new XYZ(0, 10, 0) };
-            var segments = new List<BoundarySegment>();
-            for (int i = 0; i < points.Length; i++)
-            {
-                ModelCurve line = doc.Create.NewAreaBoundaryLine(plan.SketchPlane, Line.CreateBound(points[i], points[(i + 1) % points.Length]), plan);
-                segments.Add(new BoundarySegment(line.Id, line.GeometryCurve));
-            }
-            var area = new Area(doc) { OwnerViewId = plan.Id, Location = new LocationPoint(corner + new XYZ(5, 5, 0)) };
-            area.Boundary.Add(segments);
+            var area = new Area(doc) { OwnerViewId = plan.Id, Location = new LocationPoint(point) };
             area.AddParameter(new Parameter(BuiltInParameter.ROOM_AREA, 100d));
             area.AddParameter(new Parameter(ListOfParameters.Get.RoomCodeRenewed.Guid, code));
             area.AddParameter(new Parameter(ListOfParameters.Get.ApartmentNumber.Guid, apartment));

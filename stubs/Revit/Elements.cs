@@ -162,10 +162,9 @@ namespace Autodesk.Revit.DB
         {
         }
 
-        /// <summary>Stand-in: what GetBoundarySegments answers.</summary>
-        public IList<IList<BoundarySegment>> Boundary { get; set; } = new List<IList<BoundarySegment>>();
-
-        public IList<IList<BoundarySegment>> GetBoundarySegments(SpatialElementBoundaryOptions options) => Boundary;
+        /// <summary>The loops around the element's point, from the area boundary lines of its plan.</summary>
+        public IList<IList<BoundarySegment>> GetBoundarySegments(SpatialElementBoundaryOptions options) =>
+            Location is LocationPoint location ? AreaBoundaries.Loops(Document, OwnerViewId, location.Point) : new List<IList<BoundarySegment>>();
     }
 
     public class Area : SpatialElement
@@ -188,7 +187,7 @@ namespace Autodesk.Revit.DB
     {
         private readonly Curve curve;
 
-        public BoundarySegment(ElementId elementId, Curve curve)
+        internal BoundarySegment(ElementId elementId, Curve curve)
         {
             ElementId = elementId;
             this.curve = curve;

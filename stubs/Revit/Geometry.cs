@@ -153,6 +153,15 @@ namespace Autodesk.Revit.DB
         /// <summary>The same kind of curve through the mapped defining points.</summary>
         internal abstract Curve Map(Func<XYZ, XYZ> map);
 
+        /// <summary>The same curve run from end 1 to end 0.</summary>
+        internal abstract Curve Reverse();
+
+        /// <summary>The two pieces either side of point, which lies on the curve between its ends.</summary>
+        internal abstract Curve[] Split(XYZ point);
+
+        /// <summary>The unit direction in which the curve leaves its end index.</summary>
+        internal abstract XYZ DirectionAt(int index);
+
         public Curve CreateTransformed(Transform transform) => Map(transform.OfPoint);
 
         /// <summary>Line-line and line-arc (either order): Overlap with the crossing points, else Disjoint.</summary>
@@ -235,6 +244,9 @@ namespace Autodesk.Revit.DB
         }
 
         internal override Curve Map(Func<XYZ, XYZ> map) => new Line(map(end0), map(end1));
+        internal override Curve Reverse() => new Line(end1, end0);
+        internal override Curve[] Split(XYZ point) => new Curve[] { new Line(end0, point), new Line(point, end1) };
+        internal override XYZ DirectionAt(int index) => (GetEndPoint(1 - index) - GetEndPoint(index)).Normalize();
     }
 
     /// <summary>A circular arc from end 0 counterclockwise (about Normal) to end 1.</summary>
@@ -291,6 +303,16 @@ namespace Autodesk.Revit.DB
         }
 
         internal override Curve Map(Func<XYZ, XYZ> map) => new Arc(map(end0), map(end1), map(PointAt(span / 2)));
+        internal override Curve Reverse() => new Arc(end1, end0, PointAt(span / 2));
+
+        internal override Curve[] Split(XYZ point)
+        {
+            var angle = AngleOf(point);
+            return new Curve[] { new Arc(end0, point, PointAt(angle / 2)), new Arc(point, end1, PointAt((angle + span) / 2)) };
+        }
+
+        internal override XYZ DirectionAt(int index) =>
+            index == 0 ? Normal.CrossProduct(end0 - Center).Normalize() : (end1 - Center).CrossProduct(Normal).Normalize();
 
         /// <summary>Whether the direction from the centre to point lies within the arc's sweep.</summary>
         internal bool Contains(XYZ point)
