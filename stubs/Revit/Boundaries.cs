@@ -27,26 +27,28 @@ namespace Autodesk.Revit.DB
         public static IList<IList<BoundarySegment>> Loops(Document doc, ElementId planId, XYZ point)
         {
             var edges = Edges(doc, planId);
-            var outgoing = edges.ToLookup(e => e.From);
-            var cycles = new List<List<Edge>>();
+            var outgoing = edges.OrderBy(e => e.Angle).ToLookup(e => e.From);
+            var cycles = new List<(List<Edge> Edges, List<XYZ> Points, double Area)>();
             var used = new HashSet<Edge>();
             foreach (var start in edges.Where(e => !used.Contains(e)))
             {
                 var cycle = new List<Edge>();
                 for (var edge = start; used.Add(edge); edge = Next(edge, outgoing))
                     cycle.Add(edge);
-                cycles.Add(cycle);
+                var points = cycle.SelectMany(e => e.Curve.Tessellate().Skip(1)).ToList();
+                cycles.Add((cycle, points, SignedArea(points)));
             }
 
-            var outer = cycles.Where(c => SignedArea(c) > 0 && Encloses(c, point)).OrderBy(SignedArea).FirstOrDefault();
             var loops = new List<IList<BoundarySegment>>();
-            if (outer == null)
+            var enclosing = cycles.Where(c => c.Area > 0 && Encloses(c.Points, point)).OrderBy(c => c.Area).ToList();
+            if (enclosing.Count == 0)
                 return loops;
-            var outerVertices = new HashSet<int>(outer.Select(e => e.From));
-            var holes = cycles.Where(c => SignedArea(c) < 0 && !c.Any(e => outerVertices.Contains(e.From))
-                && Encloses(outer, c[0].Curve.GetEndPoint(0)) && !Encloses(c, point));
+            var outer = enclosing[0];
+            var outerVertices = new HashSet<int>(outer.Edges.Select(e => e.From));
+            var holes = cycles.Where(c => c.Area < 0 && !c.Edges.Any(e => outerVertices.Contains(e.From))
+                && Encloses(outer.Points, c.Edges[0].Curve.GetEndPoint(0)) && !Encloses(c.Points, point));
             foreach (var cycle in new[] { outer }.Concat(holes))
-                loops.Add(cycle.Select(e => new BoundarySegment(e.LineId, e.Curve)).ToList());
+                loops.Add(cycle.Edges.Select(e => new BoundarySegment(e.LineId, e.Curve)).ToList());
             return loops;
         }
 
@@ -102,29 +104,25 @@ namespace Autodesk.Revit.DB
 
         private static List<Edge> Loose(List<Edge> edges) => edges.GroupBy(e => e.From).Where(g => g.Count() == 1).Select(g => g.Single()).ToList();
 
-        /// <summary>The edge that follows edge with the face on the left: the next one clockwise from its twin.</summary>
+        /// <summary>
+        /// The edge that follows edge with the face on the left: the next one clockwise from its twin
+        /// (outgoing holds each vertex's edges counterclockwise).
+        /// </summary>
         private static Edge Next(Edge edge, ILookup<int, Edge> outgoing)
         {
-            var around = outgoing[edge.To].OrderBy(e => e.Angle).ToList();
+            var around = outgoing[edge.To].ToList();
             return around[(around.IndexOf(edge.Twin) + around.Count - 1) % around.Count];
         }
 
         private static double AngleOf(XYZ direction) => Math.Atan2(direction.Y, direction.X);
 
-        private static List<XYZ> Polygon(List<Edge> cycle) =>
-            cycle.SelectMany(e => e.Curve.Tessellate().Skip(1)).ToList();
-
         /// <summary>Positive for a counterclockwise loop (seen in plan).</summary>
-        private static double SignedArea(List<Edge> cycle)
-        {
-            var points = Polygon(cycle);
-            return points.Select((p, i) => p.X * points[(i + 1) % points.Count].Y - points[(i + 1) % points.Count].X * p.Y).Sum() / 2;
-        }
+        private static double SignedArea(List<XYZ> points) =>
+            points.Select((p, i) => p.X * points[(i + 1) % points.Count].Y - points[(i + 1) % points.Count].X * p.Y).Sum() / 2;
 
         /// <summary>Whether the loop (seen in plan) encloses point.</summary>
-        private static bool Encloses(List<Edge> cycle, XYZ point)
+        private static bool Encloses(List<XYZ> points, XYZ point)
         {
-            var points = Polygon(cycle);
             var inside = false;
             for (int i = 0, j = points.Count - 1; i < points.Count; j = i++)
             {
