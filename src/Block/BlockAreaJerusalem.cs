@@ -59,9 +59,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
 
         public override void SetParameterToBlock(netDxf.Blocks.Block block)
         {
-            // A missing or empty empty-symbol setting falls back to "*". Every occurrence of this
-            // symbol is stripped from each attribute value.
-            EmptySymbol = string.IsNullOrEmpty(dataArea.EmptySymbol) ? "*" : dataArea.EmptySymbol;
+            // A missing data area or an empty empty-symbol setting falls back to "*". Every
+            // occurrence of this symbol is stripped from each attribute value.
+            EmptySymbol = string.IsNullOrEmpty(dataArea?.EmptySymbol) ? "*" : dataArea.EmptySymbol;
             // The outer loop repeats the full assignment once per attribute, with the same result
             // each pass.
             foreach (KeyValuePair<string, AttributeDefinition> element in block.AttributeDefinitions)

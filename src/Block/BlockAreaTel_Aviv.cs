@@ -42,9 +42,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
         }
 
         public override void SetParameterToBlock(netDxf.Blocks.Block block) {
-            // A missing or empty empty-symbol setting falls back to "*", and that symbol is
-            // removed from every value.
-            EmptySymbol = string.IsNullOrEmpty(dataArea.EmptySymbol) ? "*" : dataArea.EmptySymbol;
+            // A missing data area or an empty empty-symbol setting falls back to "*", and that
+            // symbol is removed from every value.
+            EmptySymbol = string.IsNullOrEmpty(dataArea?.EmptySymbol) ? "*" : dataArea.EmptySymbol;
             foreach (KeyValuePair<string, AttributeDefinition> readOnlyAttribute in block.AttributeDefinitions)
                 switch (readOnlyAttribute.Key)
                 {

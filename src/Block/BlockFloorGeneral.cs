@@ -40,9 +40,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
 
         public override void SetParameterToBlock(netDxf.Blocks.Block block)
         {
-            // Requires that SetParameterToBlock run after a data area was found; otherwise
-            // dataArea is null at this point.
-            EmptySymbol = string.IsNullOrEmpty(dataArea.EmptySymbol) ? "*" : dataArea.EmptySymbol;
+            // With no data area found, the properties are null and every attribute is written
+            // empty.
+            EmptySymbol = string.IsNullOrEmpty(dataArea?.EmptySymbol) ? "*" : dataArea.EmptySymbol;
             foreach (KeyValuePair<string, AttributeDefinition> readOnlyAttribute in block.AttributeDefinitions)
                 switch (readOnlyAttribute.Key)
                 {

@@ -105,9 +105,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
         // A listener may swap in other cached documents through this callback.
         Messenger.Default.Send<Action<CachedDocs.Documents>>(d => { docs = d; });
         pool.RunOperation(new GetDataArea(docs.Doc, DataArea.Guid), out data);
-        // Missing data counts as "parameters exist" here, because null is not equal to
-        // ProjectType.None.
-        IsParamsNotExist = data?.ProjectType == ProjectType.None;
+        // Missing data counts as "parameters do not exist", like ProjectType.None.
+        IsParamsNotExist = data == null || data.ProjectType == ProjectType.None;
         Path = SettingProperties.Settings.Default.PathExport;
         Messenger.Default.Send<Action<ElementId>>(id =>
         {

@@ -76,6 +76,16 @@ namespace Export.Tests
         }
 
         [Fact]
+        public void WithoutProjectSettingsTheSymbolsAreEmpty()
+        {
+            var project = new Project();
+
+            foreach (BlockBase symbol in new BlockBase[] { new BlockAreaJerusalem(XYZ.Zero), new BlockAreaTel_Aviv(XYZ.Zero) })
+                Assert.All(Fill(symbol, project, Area(project, (List.IdNumber, "12"), (List.RoomCodeRenewed, "A1"))).Values, e => Assert.Equal("", e));
+            Assert.All(Fill(new BlockFloorGeneral(XYZ.Zero), project, Plan(project, (List.CacheNameFloor, "Ground"))).Values, e => Assert.Equal("", e));
+        }
+
+        [Fact]
         public void FloorsReadThePlansViewData()
         {
             var project = new Project(ProjectType.General);
