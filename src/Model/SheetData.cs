@@ -26,9 +26,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             ScaleKooficient ??= 100d / scale;
             if (projectType != ProjectType.Муниципалитет)
             {
-                // The first corner is not multiplied by ScaleKooficient like the other three; with
-                // the fixed scale of 100 the factor is 1 and the rectangle still closes.
-                var point1 = ZeroShift;
+                var point1 = ZeroShift * ScaleKooficient.Value;
                 var point2 = (ZeroShift + XYZ.BasisY * Height.FootToMm() * ScaleSheet * ScaleRatio) * ScaleKooficient.Value;
                 var point3 = (ZeroShift + XYZ.BasisY * Height.FootToMm() * ScaleSheet * ScaleRatio + XYZ.BasisX * Width.FootToMm() * ScaleSheet * ScaleRatio) * ScaleKooficient.Value;
                 var point4 = (ZeroShift + XYZ.BasisX * Width.FootToMm() * ScaleSheet * ScaleRatio) * ScaleKooficient.Value;
@@ -79,7 +77,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 blockFrame.SetParameterFromProject(document, document.ProjectInformation);
                 blockFrame.SetParameterToBlock(block);
                 var layer = new LayerManager(projectType);
-                Insert insert = new Insert(block, new Vector3((point.X - 10 * ScaleKooficient.Value * ScaleSheet) * ScaleKooficient.Value, (point.Y - 10 * ScaleSheet - offsetHeight * ScaleSheet) * ScaleKooficient.Value, 0))
+                Insert insert = new Insert(block, new Vector3((point.X - 10 * ScaleSheet) * ScaleKooficient.Value, (point.Y - 10 * ScaleSheet - offsetHeight * ScaleSheet) * ScaleKooficient.Value, 0))
                 {
                     Layer = layer.FrameBlock()
                 };

@@ -16,7 +16,7 @@ namespace Export.Tests
     /// </summary>
     public class SheetDataDxfTests
     {
-        private static List<DxfObject> Draw(Project project, ProjectType projectType)
+        private static List<DxfObject> Draw(Project project, ProjectType projectType, int scale = 100)
         {
             project.Place(project.Plan(100));
             project.TitleBlock(0, 0, 2, 1);
@@ -25,8 +25,8 @@ namespace Export.Tests
             {
                 foreach (SheetData sheetData in datas)
                 {
-                    sheetData.CreatePolyLine(projectType, 100, dxf);
-                    sheetData.PlaceFrameBlock(dxf, projectType, 100, project.Sheet);
+                    sheetData.CreatePolyLine(projectType, scale, dxf);
+                    sheetData.PlaceFrameBlock(dxf, projectType, scale, project.Sheet);
                 }
             });
             string path = Path.Combine(project.Folder, "A101.dxf");
@@ -53,6 +53,21 @@ namespace Export.Tests
             var insert = Assert.Single(entities.OfType<Insert>());
             Assert.Equal(("RZ_FRAME_SYM", "RZ_FRAME"), (insert.Block.Name, insert.Layer.Name));
             Assert.Equal("7", Values(insert)["PAGE_NO"]);
+        }
+
+        [Fact]
+        public void AnotherScaleScalesEachFrameAndItsBlockAlike()
+        {
+            var project = new Project(ProjectType.General);
+            project.TitleBlock(3, 0);
+
+            List<DxfObject> entities = Draw(project, ProjectType.General, 200);
+
+            // Half the figures of scale 100; the first frame lies 3 ft to the right of the second.
+            Assert.Equal(new[] { (4572d, 0d), (4572, 1524), (7620, 1524), (7620, 0), (0, 0), (0, 1524), (3048, 1524), (3048, 0) },
+                entities.OfType<LwPolyline>().SelectMany(e => e.Vertexes).Select(e => (System.Math.Round(e.Position.X, 6), System.Math.Round(e.Position.Y, 6))));
+            Assert.Equal(new[] { (7570d, 1466.5d), (2998, 1466.5) },
+                entities.OfType<Insert>().Select(e => (System.Math.Round(e.Position.X, 6), System.Math.Round(e.Position.Y, 6))));
         }
 
         [Fact]
