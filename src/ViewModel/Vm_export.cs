@@ -444,8 +444,13 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
                     return;
                   }
                 }
-                // Reached when the DWFX export returns false, and also on success. In both cases
-                // the model changes are discarded.
+                else
+                {
+                  tr.RollBack();
+                  tg.RollBack();
+                  return;
+                }
+                // Reached on success; the model changes are discarded.
                 tr.RollBack();
               }
               tg.RollBack();
