@@ -710,8 +710,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
 
     private void CreateZip(string dwfx, string dgn, string dat)
     {
-      // The archive is named after the first path with .dwfx replaced by .zip. Entry names are the
-      // part after the last backslash.
+      // The archive is named after the first path with .dwfx replaced by .zip; one left by an
+      // earlier export is replaced. Entry names are the part after the last backslash.
+      File.Delete(dwfx.Replace(".dwfx", ".zip"));
       using (var file = ZipFile.Open(dwfx.Replace(".dwfx", ".zip"), ZipArchiveMode.Create))
       {
         file.CreateEntryFromFile(dwfx, dwfx.Split('\\').Last(), CompressionLevel.Optimal);
