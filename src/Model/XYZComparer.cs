@@ -18,12 +18,12 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         }
 
         /// <summary>
-        /// The hash is taken from the object itself rather than the tolerant coordinates, so
-        /// hash-based lookups may not match points that Equals treats as equal.
+        /// The same hash for every point, since points that Equals treats as equal may differ in
+        /// every coordinate; hash-based lookups then decide by Equals.
         /// </summary>
         public int GetHashCode(XYZ obj)
         {
-            return obj.GetHashCode();
+            return 0;
         }
     }
 }

@@ -58,5 +58,13 @@ namespace Export.Tests
             Assert.Equal(200, Assert.Single(results[0]).Scale);
             Assert.Empty(results[1]);
         }
+
+        [Fact]
+        public void PointComparerMatchesPointsByXAndYWithinItsTolerance()
+        {
+            var points = new[] { new XYZ(1, 2, 0), new XYZ(1.0000001, 2, 5), new XYZ(1.1, 2, 0) };
+
+            Assert.Equal(2, points.Distinct(new XYZComparer()).Count());
+        }
     }
 }
