@@ -42,7 +42,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             MessageBox.Show("-0-");
             MessageBox.Show(dxf1.ToString());
             // Only entities referenced by the Model layout are carried over; other referenced
-            // objects are dropped by the type check below.
+            // objects are dropped by the type check below. Each entity is cloned, since the
+            // loaded document still owns it.
             var data = dxf1.Layouts.GetReferences("Model");
             MessageBox.Show(data.Count.ToString());
             netDxf.DxfDocument dxf2 = netDxf.DxfDocument.Load(dwxfPath.FullName);
@@ -51,7 +52,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             {
                 if (item is netDxf.Entities.EntityObject ent)
                 {
-                    dxf2.AddEntity(ent);
+                    dxf2.AddEntity((netDxf.Entities.EntityObject)ent.Clone());
                 }
             }
             // Saving overwrites the target file in place.

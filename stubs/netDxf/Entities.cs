@@ -1,6 +1,7 @@
 // Replacement for the netDxf library, written for this add-in: the entities, the block and the DWF underlay definition.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using netDxf.Collections;
 using netDxf.Entities;
 using netDxf.Objects;
@@ -12,6 +13,9 @@ namespace netDxf.Entities
     public abstract class EntityObject : DxfObject
     {
         public Layer Layer { get; set; }
+
+        /// <summary>A copy that belongs to no document, so it can be added to another one.</summary>
+        public abstract object Clone();
     }
 
     public class LwPolylineVertex
@@ -42,6 +46,9 @@ namespace netDxf.Entities
         internal double Width { get; set; }
 
         public void SetConstantWidth(double width) => Width = width;
+
+        public override object Clone() =>
+            new LwPolyline(Vertexes.Select(v => new LwPolylineVertex(v.Position.X, v.Position.Y) { Bulge = v.Bulge }), IsClosed) { Layer = Layer, Width = Width };
     }
 
     public class AttributeDefinition : EntityObject
@@ -55,6 +62,8 @@ namespace netDxf.Entities
         public string Value { get; set; } = string.Empty;
         public double Height { get; set; }
         public Vector3 Position { get; set; }
+
+        public override object Clone() => new AttributeDefinition(Tag) { Value = Value, Height = Height, Position = Position, Layer = Layer };
     }
 
     public class Attribute : DxfObject
@@ -83,6 +92,8 @@ namespace netDxf.Entities
         }
 
         internal void SetHeight(double value) => height = value;
+
+        internal Attribute Copy() => (Attribute)MemberwiseClone();
     }
 
     public class Insert : EntityObject
@@ -106,6 +117,14 @@ namespace netDxf.Entities
         public Vector3 Scale { get; set; } = new Vector3(1);
         public double Rotation { get; set; }
         public AttributeCollection Attributes { get; } = new AttributeCollection();
+
+        public override object Clone()
+        {
+            var insert = new Insert(Block, Position) { Layer = Layer, Scale = Scale, Rotation = Rotation };
+            insert.Attributes.Items.Clear();
+            insert.Attributes.Items.AddRange(Attributes.Select(a => a.Copy()));
+            return insert;
+        }
 
         /// <summary>Places the attributes by the insert's position, scale and rotation; a height set by the caller is kept.</summary>
         public void TransformAttributes()
@@ -140,6 +159,8 @@ namespace netDxf.Entities
         public Vector3 Position { get; set; }
         public double Rotation { get; set; }
         public Vector3 Scale { get; set; } = new Vector3(1);
+
+        public override object Clone() => new Underlay(Definition) { Layer = Layer, Position = Position, Rotation = Rotation, Scale = Scale };
     }
 }
 
