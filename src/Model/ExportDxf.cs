@@ -35,10 +35,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 // reflects the stored area data, not the data passed to the constructor.
                 operation.RunOperation(new GetDataArea(doc, DataArea.Guid), out DataArea data);
                 PathExportFile = Path.Combine(path, Name + ".dxf");
-                // The returned document is ignored; failures inside are shown in a message box and
-                // this method still returns true.
-                CreateSheetView(PathExportFile, data.ProjectType);
-                return true;
+                // Failures inside are shown in a message box, and then no document is returned.
+                return CreateSheetView(PathExportFile, data.ProjectType) != null;
             }
         }
 
