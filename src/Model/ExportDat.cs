@@ -57,7 +57,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                         // Example: view scale 100 gives 100 / 10 / 10 * 10 = 10.
                         var scalePointPlan = (doc.GetElement(viewport.ViewId) as View).Scale / 10.0 / 10.0;
                         scalePointPlan *= 10;
-                        scale = scalePointPlan.ToString();
+                        scale = scalePointPlan.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 

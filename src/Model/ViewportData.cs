@@ -583,8 +583,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         foreach (var item in arcPoints)
                                         {
                                             // Проверяем точку попадает ли она на заданый отрезок
-                                            if (!(item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) ||
-                                                  !item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(1)))) continue;
+                                            if (item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) ||
+                                                  item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(1))) continue;
                                             XYZ itemPoint;
                                             if (isRotateNorth)
                                             {
@@ -661,7 +661,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         {
 
 
-                                            if (arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) ||
+                                            if (!arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) &&
                                                 !arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTrabsform.GetEndPoint(1))
 
                                             )
@@ -826,11 +826,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
                         foreach (var xyz in xyzList)
                         {
-                            // resultToRemove is lazy and is run again after each Remove, so
-                            // ElementAt(n1) skips entries. Points can stay behind when several lie
-                            // within the tolerance.
                             var resultToRemove = xyzCurrentList.Where(e =>
-                                Math.Abs(e.X - xyz.X) < 0.003 && Math.Abs(e.Y - xyz.Y) < 0.003);
+                                Math.Abs(e.X - xyz.X) < 0.003 && Math.Abs(e.Y - xyz.Y) < 0.003).ToList();
                             if (resultToRemove.Count() > 0)
                             {
                                 for (int n1 = 0; resultToRemove.Count() > n1; n1++)
@@ -1470,7 +1467,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         {
             // The underlay is the .dwfx file with the same name next to the output. It is skipped
             // when that file does not exist.
-            string pathToDwfx = pathDXF.Replace(".dxf", ".dwfx");
+            string pathToDwfx = System.IO.Path.ChangeExtension(pathDXF, ".dwfx");
 
             if (System.IO.File.Exists(pathToDwfx))
             {

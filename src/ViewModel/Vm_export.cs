@@ -421,10 +421,10 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
                     // A .pcp file may be left next to the DWFX with the same base name. It is
                     // removed whether or not zipping was chosen.
                     if (File.Exists
-                (paths.ElementAt(0).FullName.Replace(".dwfx", ".pcp")))
+                (System.IO.Path.ChangeExtension(paths.ElementAt(0).FullName, ".pcp")))
                     {
                       File.Delete(
-                      paths.ElementAt(0).FullName.Replace(".dwfx", ".pcp"));
+                      System.IO.Path.ChangeExtension(paths.ElementAt(0).FullName, ".pcp"));
                     }
                     var files = paths.ElementAt(0).Directory.GetFiles();
                     foreach (var file in files)
@@ -712,8 +712,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
     {
       // The archive is named after the first path with .dwfx replaced by .zip; one left by an
       // earlier export is replaced. Entry names are the part after the last backslash.
-      File.Delete(dwfx.Replace(".dwfx", ".zip"));
-      using (var file = ZipFile.Open(dwfx.Replace(".dwfx", ".zip"), ZipArchiveMode.Create))
+      File.Delete(System.IO.Path.ChangeExtension(dwfx, ".zip"));
+      using (var file = ZipFile.Open(System.IO.Path.ChangeExtension(dwfx, ".zip"), ZipArchiveMode.Create))
       {
         file.CreateEntryFromFile(dwfx, dwfx.Split('\\').Last(), CompressionLevel.Optimal);
         file.CreateEntryFromFile(dgn, dgn.Split('\\').Last(), CompressionLevel.Optimal);
