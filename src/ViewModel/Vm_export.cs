@@ -712,8 +712,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
     {
       // The archive is named after the first path with .dwfx replaced by .zip; one left by an
       // earlier export is replaced. Entry names are the part after the last backslash.
-      File.Delete(System.IO.Path.ChangeExtension(dwfx, ".zip"));
-      using (var file = ZipFile.Open(System.IO.Path.ChangeExtension(dwfx, ".zip"), ZipArchiveMode.Create))
+      string zip = System.IO.Path.ChangeExtension(dwfx, ".zip");
+      File.Delete(zip);
+      using (var file = ZipFile.Open(zip, ZipArchiveMode.Create))
       {
         file.CreateEntryFromFile(dwfx, dwfx.Split('\\').Last(), CompressionLevel.Optimal);
         file.CreateEntryFromFile(dgn, dgn.Split('\\').Last(), CompressionLevel.Optimal);
