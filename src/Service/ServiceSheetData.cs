@@ -40,13 +40,13 @@ namespace Zenvavan.TalvaVel.Tools.Export.Service
 
                     double height = titleBlock.get_Parameter(BuiltInParameter.SHEET_HEIGHT).AsDouble();
                     double width = titleBlock.get_Parameter(BuiltInParameter.SHEET_WIDTH).AsDouble();
-                    BoundingBoxXYZ bbxml = titleBlock.get_BoundingBox(sheet);
+                    BoundingBoxXYZ boundingBox = titleBlock.get_BoundingBox(sheet);
 
                     sheetData = new SheetData()
                     {
                         Height = height,
                         Width = width,
-                        TitleBlockBoundingBox = bbxml,
+                        TitleBlockBoundingBox = boundingBox,
                         Viewports = viewports
                     };
 
@@ -56,7 +56,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Service
 
                     // Example with ScaleSheet 10: a view scale of 100 gives 100 / 10 / 10 = 1, and
                     // 200 gives 2.
-                    sheetData.ScaleRatio = scale == null ? 1 : (double)scale.Value / sheetData.ScaleSheet / sheetData.ScaleSheet;
+                    sheetData.ScaleRatio = scale == null ? 1 : scale.Value / sheetData.ScaleSheet / sheetData.ScaleSheet;
 
                     datas.Add(sheetData);
 

@@ -35,10 +35,10 @@ namespace Zenvavan.TalvaVel.Tools.Export.Service
                 // without a document or resolvable view, are skipped silently.
                 if (viewport.Document == null)
                     continue;
-                View voiew = viewport.Document.GetElement(viewport.ViewId) as View;
-                if (voiew == null)
+                View view = viewport.Document.GetElement(viewport.ViewId) as View;
+                if (view == null)
                     continue;
-                if (voiew.ViewType != ViewType.AreaPlan)
+                if (view.ViewType != ViewType.AreaPlan)
                     continue;
 
                 // Each entry is built against the same pointZero, so all viewports share one
