@@ -708,7 +708,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
       return false;
     }
 
-    private void CreateZip(string dwfx, string dgn, string dat)
+    private void CreateZip(string dwfx, string dat, string dxf)
     {
       // The archive is named after the first path with .dwfx replaced by .zip; one left by an
       // earlier export is replaced. Entry names are the part after the last backslash.
@@ -717,8 +717,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.ViewModel
       using (var file = ZipFile.Open(zip, ZipArchiveMode.Create))
       {
         file.CreateEntryFromFile(dwfx, dwfx.Split('\\').Last(), CompressionLevel.Optimal);
-        file.CreateEntryFromFile(dgn, dgn.Split('\\').Last(), CompressionLevel.Optimal);
         file.CreateEntryFromFile(dat, dat.Split('\\').Last(), CompressionLevel.Optimal);
+        file.CreateEntryFromFile(dxf, dxf.Split('\\').Last(), CompressionLevel.Optimal);
       }
     }
     #endregion
