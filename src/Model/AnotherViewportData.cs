@@ -8,16 +8,16 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 {
     /// <summary>
     /// Exports a single view to DXF next to the target file and appends its model-space entities to
-    /// the DXF at dwxfPath.
+    /// the DXF at dxfPath.
     /// </summary>
     class AnotherViewportData
     {
         private readonly Document doc;
-        private readonly FileInfo dwxfPath;
-        public AnotherViewportData(Document doc, FileInfo dwxfPath)
+        private readonly FileInfo dxfPath;
+        public AnotherViewportData(Document doc, FileInfo dxfPath)
         {
             this.doc = doc;
-            this.dwxfPath = dwxfPath;
+            this.dxfPath = dxfPath;
         }
 
 
@@ -30,33 +30,33 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
                 FileVersion = ACADVersion.R2013,
             };
-            // The file is written to the directory of dwxfPath under the view name, so a later
+            // The file is written to the directory of dxfPath under the view name, so a later
             // export of a view with the same name overwrites it.
-            doc.Export(dwxfPath.DirectoryName, view.Name + ".dxf", new[] { view.Id }, dxfOptions);
+            doc.Export(dxfPath.DirectoryName, view.Name + ".dxf", new[] { view.Id }, dxfOptions);
 
-            MessageBox.Show(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf"));
-            MessageBox.Show(File.Exists(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf")) ? "yes" : "no");
-            MessageBox.Show(netDxf.DxfDocument.CheckDxfFileVersion(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf"), out bool isBin).ToString());
+            MessageBox.Show(Path.Combine(dxfPath.DirectoryName, view.Name + ".dxf"));
+            MessageBox.Show(File.Exists(Path.Combine(dxfPath.DirectoryName, view.Name + ".dxf")) ? "yes" : "no");
+            MessageBox.Show(netDxf.DxfDocument.CheckDxfFileVersion(Path.Combine(dxfPath.DirectoryName, view.Name + ".dxf"), out bool isBin).ToString());
 
-            var dxf1 = netDxf.DxfDocument.Load(Path.Combine(dwxfPath.DirectoryName, view.Name + ".dxf"));
+            var viewDxf = netDxf.DxfDocument.Load(Path.Combine(dxfPath.DirectoryName, view.Name + ".dxf"));
             MessageBox.Show("-0-");
-            MessageBox.Show(dxf1.ToString());
+            MessageBox.Show(viewDxf.ToString());
             // Only entities referenced by the Model layout are carried over; other referenced
             // objects are dropped by the type check below. Each entity is cloned, since the
             // loaded document still owns it.
-            var data = dxf1.Layouts.GetReferences("Model");
+            var data = viewDxf.Layouts.GetReferences("Model");
             MessageBox.Show(data.Count.ToString());
-            netDxf.DxfDocument dxf2 = netDxf.DxfDocument.Load(dwxfPath.FullName);
+            netDxf.DxfDocument targetDxf = netDxf.DxfDocument.Load(dxfPath.FullName);
 
             foreach (netDxf.DxfObject item in data)
             {
                 if (item is netDxf.Entities.EntityObject ent)
                 {
-                    dxf2.AddEntity((netDxf.Entities.EntityObject)ent.Clone());
+                    targetDxf.AddEntity((netDxf.Entities.EntityObject)ent.Clone());
                 }
             }
             // Saving overwrites the target file in place.
-            dxf2.Save(dwxfPath.FullName);
+            targetDxf.Save(dxfPath.FullName);
 
         }
     }
