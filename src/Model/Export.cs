@@ -76,8 +76,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         /// </summary>
         internal virtual string GetName()
         {
-            ProjectType type = data.ProjectType;
-            switch (type)
+            switch (data.ProjectType)
             {
                 case ProjectType.Harmonica:
                     var bookmarkParameter = ListOfParameters.Get.FileNumber;

@@ -54,9 +54,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
                 // Takes the last paper size the printer lists; the choice depends on the order of
                 // the printer's list.
-                var paperSize = printer.PaperSizes.Cast<PaperSize>().Last();
-
-                opt.PaperSize = paperSize;
+                opt.PaperSize = printer.PaperSizes.Cast<PaperSize>().Last();
                 // Saves under a fixed name; if a setup with this name already exists, the save can
                 // fail.
                 printSetup.SaveAs("AACprinter");

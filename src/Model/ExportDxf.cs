@@ -44,10 +44,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         {
             try
             {
-                IEnumerable<SheetData> sheetDatas = null;
                 // Every viewport conversion below uses the first sheet entry only, so a sheet with
                 // no title block makes ElementAt(0) throw and ends in the catch.
-                sheetDatas = GetSheetData();
+                IEnumerable<SheetData> sheetDatas = GetSheetData();
                 var doc = new DxfDocument();
                 //Viewport
                 List<ViewportData> view = GetViewPorts(sheetDatas.ElementAt(0).Viewports, sheetDatas.ElementAt(0).PointZero);
@@ -70,7 +69,6 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 view = null;
                 foreach (var sheetData in sheetDatas)
                 {
-                    var viewport = sheetData.Viewports.FirstOrDefault();
                     // Scale is fixed at 100, which makes ScaleKooficient 1 in SheetData; a
                     // different value would rescale every frame point and the block insert.
                     int scale = 100;
