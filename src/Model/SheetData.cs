@@ -58,13 +58,13 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
                 BlockBase blockFrame = null;
                 double offsetHeight = 20;
-                double offsetWeightInsert = 1;
+                double insertScale = 1;
                 // РЗ blocks are inserted ten times larger and 1.5 lower instead of 20; Йерусалим
                 // keeps the defaults.
                 if (projectType == ProjectType.РЗ)
                 {
                     blockFrame = new BlockFrameGeneral(point);
-                    offsetWeightInsert = 10;
+                    insertScale = 10;
                     offsetHeight = 1.5;
                 }
                 else if (projectType == ProjectType.Йерусалим)
@@ -81,7 +81,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 {
                     Layer = layer.FrameBlock()
                 };
-                insert.Scale = new Vector3((1 * offsetWeightInsert) * ScaleKooficient.Value, (1 * offsetWeightInsert) * ScaleKooficient.Value, (1 * offsetWeightInsert) * ScaleKooficient.Value);
+                insert.Scale = new Vector3(insertScale * ScaleKooficient.Value, insertScale * ScaleKooficient.Value, insertScale * ScaleKooficient.Value);
 
                 // Moves the block's attributes to match the insert's position and scale set above.
                 insert.TransformAttributes();
