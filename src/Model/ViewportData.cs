@@ -359,7 +359,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
             // This built-in category id is hidden before export so it does not show in the
             // exported plan. The hide is made inside the current transaction.
-            var id = new ElementId(-2001260);
+            var id = new ElementId(BuiltInCategory.OST_Site);
             if (viewPlan.CanCategoryBeHidden(id))
                 viewPlan.SetCategoryHidden(id, true);
             // Must run before tRotate is built, because it sets rotateNorth and isRotateNorth.
@@ -373,7 +373,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
             IEnumerable<Element> filteredElementCollector = new FilteredElementCollector(doc, viewPlan.Id)
                 .OfClass(typeof(SpatialElement))
-                .Where(e => e.Category.Id.IntegerValue == -2000160);
+                .Where(e => e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Rooms);
 
             if (filteredElementCollector.Count() > 0)
                 viewPlan.HideElements(filteredElementCollector

@@ -10,6 +10,7 @@ namespace Autodesk.Revit.DB
     public class ElementId : IEquatable<ElementId>
     {
         public ElementId(int id) => IntegerValue = id;
+        public ElementId(BuiltInCategory id) : this((int)id) { }
 
         public static ElementId InvalidElementId { get; } = new ElementId(-1);
         public int IntegerValue { get; }
