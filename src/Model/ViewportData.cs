@@ -149,9 +149,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 lineScale.Vertexes.Add(new LwPolylineVertex(p.X * 304.8, p.Y * 304.8));
             }
 
-            LayerManager layerManager;
-
-            layerManager = new LayerManager(projectType);
+            LayerManager layerManager = new LayerManager(projectType);
             lineScale.IsClosed = true;
             lineScale.SetConstantWidth(0);
             lineScale.Layer = layerManager.FloorLines();
@@ -188,7 +186,6 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 var polylineVertexs = new List<LwPolylineVertex>();
                 for (var k1 = 0; lines.Count > k1; k1++)
                 {
-                    var p = lines[k1].Points;
                     // On an arc, every vertex gets the same bulge. netDXF applies a bulge to the
                     // segment that starts at its vertex, so only the first point of a two-point
                     // arc gives the curve.
@@ -213,9 +210,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
                 }
                 var lwPolyline = new LwPolyline(polylineVertexs, true);
-                LayerManager layerManager;
-
-                layerManager = new LayerManager(projectType);
+                LayerManager layerManager = new LayerManager(projectType);
 
                 lwPolyline.SetConstantWidth(0);
                 lwPolyline.Layer = layerManager.FloorLines();
@@ -241,7 +236,6 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                     var polylineVertexs = new List<LwPolylineVertex>();
                     for (var k2 = 0; lines.Count > k2; k2++)
                     {
-                        var p = lines[k2].Points;
                         if (lines[k2].TypeLine == TypeLine.Arc)
                         {
                             for (var k3 = 0; lines[k2].Points.Count > k3; k3++)
@@ -391,9 +385,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                     new XYZ(viewPlan.CropBox.Max.X, viewPlan.CropBox.Max.Y, 0));
             // For example, a view scale of 100 gives div = 10, and with scaleRatio 1 the basis
             // scale is 0.1.
-            var div = (double)viewPlan.Scale / ScaleSheet;
+            var div = viewPlan.Scale / ScaleSheet;
             var t = Transform.CreateTranslation(c)
-                .ScaleBasis((double)1 / div * scaleRatio);
+                .ScaleBasis(1 / div * scaleRatio);
             // Moves the areas to the viewport's position on the sheet and cancels the crop-centre
             // shift, with a margin of 10% of c's length.
             var insertionPoint1 = insertionPoint + c.Normalize().Negate() * c.GetLength() * 1.1;
@@ -478,13 +472,12 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
                                     if (e is ModelArc modelArc)
                                     {
-                                        double bulge = 0;
                                         var c1 = modelArc.GetCurve();
                                         // The bulge is measured on the untransformed boundary
                                         // curve against the model arc. A uniform scale does not
                                         // change a bulge, so the value also holds for the
                                         // transformed points.
-                                        bulge = GetBulge(curve, c1);
+                                        double bulge = GetBulge(curve, c1);
 
                                         var points = new List<XYZ>();
                                         if (isRotateNorth)
@@ -937,17 +930,13 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         /// </summary>
         private double AngleBetween(XYZ norm1, XYZ norm2)
         {
-
-            double precal_angle;
             // Calculate cross product
             double x = norm1.X * norm2.Y - norm2.X * norm1.Y;
 
             // Cos and sin between them
             double dot = norm1.X * norm2.X + norm1.Y * norm2.Y;
 
-            precal_angle = Math.Atan2(x, dot);
-
-            return precal_angle;
+            return Math.Atan2(x, dot);
 
         }
 
@@ -1049,14 +1038,14 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             var insert = new Insert(block, new Vector3(point.X, point.Y, 0));
             insert.Layer = layerManager.FloorBlock();
 
-            insert.Scale = new Vector3(1 * k * ScaleKooficient, 1 * k * ScaleKooficient, 1 * k * ScaleKooficient);
+            insert.Scale = new Vector3(k * ScaleKooficient, k * ScaleKooficient, k * ScaleKooficient);
             insert.Rotation = rotate;
 
             if (projectType == ProjectType.General)
             {
                 foreach (var att in insert.Attributes)
                 {
-                    att.Height = 1 * k;
+                    att.Height = k;
                 }
             }
 
@@ -1197,9 +1186,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                     var curveTrabsform = curve.CreateTransformed(x);
                     if (id is ModelArc modelArc)
                     {
-                        double bulge = 0;
                         var c1 = modelArc.GetCurve();
-                        bulge = GetBulge(curve, c1);
+                        double bulge = GetBulge(curve, c1);
 
                         var p = new List<XYZ>();
                         if (isRotateNorth)
@@ -1486,9 +1474,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         /// </summary>
         public bool CreateLwPolylines(netDxf.DxfDocument dxf, ProjectType projectType)
         {
-            var blocks = new List<BlockBase>();
-
-            blocks = CreateScaledAreas(projectType, dxf);
+            var blocks = CreateScaledAreas(projectType, dxf);
             if (blocks != null && blocks.Count() > 0)
             {
                 var layerManager = new LayerManager(projectType);
@@ -1504,12 +1490,11 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                     var p1 = block.InsertoinPoint.Normalize() * Util.FootToMm(block.InsertoinPoint.GetLength());
                     var insert = new Insert(createdBlock, new Vector3(p1.X, p1.Y, 0));
                     insert.Layer = layerManager.AreaBlock();
-                    var c = insert;
                     // Area blocks are inserted at a fixed scale of 20.
-                    c.Scale = new Vector3(20 * ScaleKooficient, 20 * ScaleKooficient, 20 * ScaleKooficient);
-                    c.TransformAttributes();
+                    insert.Scale = new Vector3(20 * ScaleKooficient, 20 * ScaleKooficient, 20 * ScaleKooficient);
+                    insert.TransformAttributes();
 
-                    dxf.AddEntity(c);
+                    dxf.AddEntity(insert);
                 }
 
                 var insertionPointFl = insertionPointFloor;
