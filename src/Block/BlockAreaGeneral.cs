@@ -12,7 +12,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     public class BlockAreaGeneral : BlockBase
     {
-        public BlockAreaGeneral(XYZ insertoinPoint) : base(insertoinPoint) {
+        public BlockAreaGeneral(XYZ insertionPoint) : base(insertionPoint) {
             blockBytes = Resources.RZ_AREA_SYM;
             BlockName = "RZ_AREA_SYM";
         }

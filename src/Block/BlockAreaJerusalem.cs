@@ -13,7 +13,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     public class BlockAreaJerusalem : BlockBase
     {
-        public BlockAreaJerusalem(XYZ insertoinPoint) : base(insertoinPoint) {
+        public BlockAreaJerusalem(XYZ insertionPoint) : base(insertionPoint) {
             blockBytes = Resources.AREA_PLAN_SYMBOL;
             BlockName = "AREA_PLAN_SYMBOL";
         }       

@@ -12,7 +12,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     public class BlockAreaTel_Aviv : BlockBase
     {
-        public BlockAreaTel_Aviv(XYZ insertoinPoint) : base(insertoinPoint)
+        public BlockAreaTel_Aviv(XYZ insertionPoint) : base(insertionPoint)
         {
             blockBytes = Resources.muni_area;
             BlockName = "muni_area";

@@ -28,11 +28,11 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
 
         protected string EmptySymbol { get; set; }
         internal string BlockName { get; set; }
-        internal XYZ InsertoinPoint { get; set; }
+        internal XYZ InsertionPoint { get; set; }
 
-        public BlockBase(XYZ insertoinPoint)
+        public BlockBase(XYZ insertionPoint)
         {
-            InsertoinPoint = insertoinPoint;
+            InsertionPoint = insertionPoint;
             parametersList = ListOfParameters.Get;
         }
 

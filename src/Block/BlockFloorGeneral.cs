@@ -12,7 +12,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     internal class BlockFloorGeneral: BlockBase
     {
-        public BlockFloorGeneral(XYZ insertoinPoint) : base(insertoinPoint) {
+        public BlockFloorGeneral(XYZ insertionPoint) : base(insertionPoint) {
             blockBytes = Resources.RZ_FLOOR_SYM;
             BlockName = "RZ_FLOOR_SYM";
         }

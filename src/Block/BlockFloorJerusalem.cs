@@ -12,7 +12,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     internal class BlockFloorJerusalem : BlockBase
     {
-        public BlockFloorJerusalem(XYZ insertoinPoint) : base(insertoinPoint) {
+        public BlockFloorJerusalem(XYZ insertionPoint) : base(insertionPoint) {
             blockBytes = Resources.AREA_PLAN_FLOOR_TABLE;
             BlockName = "AREA_PLAN_FLOOR_TABLE";
         }

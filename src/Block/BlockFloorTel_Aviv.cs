@@ -13,7 +13,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     public class BlockFloorTel_Aviv : BlockBase
     {
-        public BlockFloorTel_Aviv(XYZ insertoinPoint) : base(insertoinPoint) {
+        public BlockFloorTel_Aviv(XYZ insertionPoint) : base(insertionPoint) {
             blockBytes = Resources.muni_floor;
             BlockName = "muni_floor";
         }       

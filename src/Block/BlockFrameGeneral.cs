@@ -13,7 +13,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     internal class BlockFrameGeneral : BlockBase
     {
-        public BlockFrameGeneral(XYZ insertoinPoint) : base(insertoinPoint)
+        public BlockFrameGeneral(XYZ insertionPoint) : base(insertionPoint)
         {
             blockBytes = Resources.RZ_FRAME_SYM;
             BlockName = "RZ_FRAME_SYM";

@@ -13,7 +13,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Block
     /// </summary>
     internal class BlockFrameJerusalem : BlockBase
     {
-        public BlockFrameJerusalem(XYZ insertoinPoint, string scale) : base(insertoinPoint) {
+        public BlockFrameJerusalem(XYZ insertionPoint, string scale) : base(insertionPoint) {
             blockBytes = Resources.AREA_PLAN_MAIN_TABLE;
             BlockName = "AREA_PLAN_MAIN_TABLE";
             Scale = scale;

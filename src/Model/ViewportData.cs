@@ -1487,7 +1487,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                     var createdBlock = netDxf.Blocks.Block.Load(block.GetPathBlock(), block.BlockName);
                     block.SetParameterToBlock(createdBlock);
                     // Converts the block position from feet to millimetres, keeping its direction.
-                    var p1 = block.InsertoinPoint.Normalize() * Util.FootToMm(block.InsertoinPoint.GetLength());
+                    var p1 = block.InsertionPoint.Normalize() * Util.FootToMm(block.InsertionPoint.GetLength());
                     var insert = new Insert(createdBlock, new Vector3(p1.X, p1.Y, 0));
                     insert.Layer = layerManager.AreaBlock();
                     // Area blocks are inserted at a fixed scale of 20.
