@@ -468,7 +468,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                 // area is still exported without that segment.
                                 try
                                 {
-                                    var curveTrabsform = curve.CreateTransformed(t);
+                                    var curveTransform = curve.CreateTransformed(t);
 
                                     if (e is ModelArc modelArc)
                                     {
@@ -484,8 +484,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         {
                                             points = new List<XYZ>()
                                             {
-                                               tRotate.OfPoint(curveTrabsform.GetEndPoint(0) + insertionPoint1),
-                                               tRotate.OfPoint(curveTrabsform.GetEndPoint(1) + insertionPoint1)
+                                               tRotate.OfPoint(curveTransform.GetEndPoint(0) + insertionPoint1),
+                                               tRotate.OfPoint(curveTransform.GetEndPoint(1) + insertionPoint1)
 
                                             };
                                         }
@@ -493,8 +493,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         {
                                             points = new List<XYZ>()
                                            {
-                                               curveTrabsform.GetEndPoint(0) + insertionPoint1,
-                                               curveTrabsform.GetEndPoint(1) + insertionPoint1
+                                               curveTransform.GetEndPoint(0) + insertionPoint1,
+                                               curveTransform.GetEndPoint(1) + insertionPoint1
 
                                            };
 
@@ -516,9 +516,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         {
                                             points = new List<XYZ>()
                                             {
-                                               tRotate.OfPoint(curveTrabsform.GetEndPoint(0) + insertionPoint1.Normalize() *
+                                               tRotate.OfPoint(curveTransform.GetEndPoint(0) + insertionPoint1.Normalize() *
                     insertionPoint1.GetLength()),
-                                               tRotate.OfPoint(curveTrabsform.GetEndPoint(1) + insertionPoint1.Normalize() *
+                                               tRotate.OfPoint(curveTransform.GetEndPoint(1) + insertionPoint1.Normalize() *
                                                insertionPoint1.GetLength())
 
                                             };
@@ -527,9 +527,9 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         {
                                             points = new List<XYZ>()
                                            {
-                                                curveTrabsform.GetEndPoint(0) + insertionPoint1.Normalize() *
+                                                curveTransform.GetEndPoint(0) + insertionPoint1.Normalize() *
                                                insertionPoint1.GetLength(),
-                                                curveTrabsform.GetEndPoint(1) + insertionPoint1.Normalize() *
+                                                curveTransform.GetEndPoint(1) + insertionPoint1.Normalize() *
                                                insertionPoint1.GetLength()
 
                                            };
@@ -545,28 +545,28 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                     else if (e is ModelHermiteSpline modelHermiteSpline)
                                     {
                                         // Splines are tessellated after the view transform so that
-                                        // their points are in the same space as curveTrabsform.
+                                        // their points are in the same space as curveTransform.
                                         var arcPoints = new List<XYZ>(modelHermiteSpline.GetCurve().CreateTransformed(t).Tessellate());
-                                        var listscopeBoxArcs = new List<XYZ>();
+                                        var linePoints = new List<XYZ>();
 
                                         XYZ topLeft;
                                         XYZ bottomRight;
                                         if (isRotateNorth)
                                         {
-                                            topLeft = tRotate.OfPoint(curveTrabsform.GetEndPoint(0)
+                                            topLeft = tRotate.OfPoint(curveTransform.GetEndPoint(0)
                                                                        + insertionPoint1.Normalize() *
                                                                        insertionPoint1.GetLength());
-                                            bottomRight = tRotate.OfPoint(curveTrabsform.GetEndPoint(1)
+                                            bottomRight = tRotate.OfPoint(curveTransform.GetEndPoint(1)
                                                                           + insertionPoint1.Normalize() *
                                                                           insertionPoint1.GetLength());
 
                                         }
                                         else
                                         {
-                                            topLeft = curveTrabsform.GetEndPoint(0)
+                                            topLeft = curveTransform.GetEndPoint(0)
                                                                       + insertionPoint1.Normalize() *
                                                                       insertionPoint1.GetLength();
-                                            bottomRight = curveTrabsform.GetEndPoint(1)
+                                            bottomRight = curveTransform.GetEndPoint(1)
                                                                          + insertionPoint1.Normalize() *
                                                                          insertionPoint1.GetLength();
                                         }
@@ -576,8 +576,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         foreach (var item in arcPoints)
                                         {
                                             // Проверяем точку попадает ли она на заданый отрезок
-                                            if (item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) ||
-                                                  item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(1))) continue;
+                                            if (item.IsAlmostEqualTo(curveTransform.GetEndPoint(0)) ||
+                                                  item.IsAlmostEqualTo(curveTransform.GetEndPoint(1))) continue;
                                             XYZ itemPoint;
                                             if (isRotateNorth)
                                             {
@@ -597,28 +597,28 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
 
 
 
-                                            var result = curveTrabsform.Project(item);
+                                            var result = curveTransform.Project(item);
 
                                             if (result != null && result.Distance < 1e-6)
-                                                listscopeBoxArcs.Add(itemPoint);
+                                                linePoints.Add(itemPoint);
 
                                         }
 
                                         // Сортируем точки по удаленности от первой точки начального сегмента
-                                        if (listscopeBoxArcs.Count > 0)
-                                            if ((topLeft - listscopeBoxArcs.First()).GetLength() >
-                                              (topLeft - listscopeBoxArcs.Last()).GetLength())
-                                                listscopeBoxArcs.Reverse();
+                                        if (linePoints.Count > 0)
+                                            if ((topLeft - linePoints.First()).GetLength() >
+                                              (topLeft - linePoints.Last()).GetLength())
+                                                linePoints.Reverse();
 
                                         // Добавляем начальную точку
-                                        listscopeBoxArcs.Insert(0, topLeft);
+                                        linePoints.Insert(0, topLeft);
                                         // Добавляем конечную точку
-                                        listscopeBoxArcs.Add(bottomRight);
+                                        linePoints.Add(bottomRight);
 
                                         lines.Add(new AreaLine()
                                         {
                                             TypeLine = TypeLine.Line,
-                                            Points = listscopeBoxArcs
+                                            Points = linePoints
                                         });
                                     }
                                     else if (e is ModelCurve modelCurve)
@@ -627,25 +627,25 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         // Any more specific type must be tested before this
                                         // branch.
                                         var arcPoints = new List<XYZ>(modelCurve.GetCurve().CreateTransformed(t).Tessellate());
-                                        var listscopeBoxArcs = new List<XYZ>();
+                                        var linePoints = new List<XYZ>();
                                         XYZ topLeft;
                                         XYZ bottomRight;
                                         if (isRotateNorth)
                                         {
-                                            topLeft = tRotate.OfPoint(curveTrabsform.GetEndPoint(0) +
+                                            topLeft = tRotate.OfPoint(curveTransform.GetEndPoint(0) +
                                                                       insertionPoint1.Normalize() *
                                                                       insertionPoint1.GetLength());
-                                            bottomRight = tRotate.OfPoint(curveTrabsform.GetEndPoint(1) +
+                                            bottomRight = tRotate.OfPoint(curveTransform.GetEndPoint(1) +
                                                                           insertionPoint1.Normalize() *
                                                                           insertionPoint1.GetLength());
 
                                         }
                                         else
                                         {
-                                            topLeft = (curveTrabsform.GetEndPoint(0)) +
+                                            topLeft = (curveTransform.GetEndPoint(0)) +
                                                                       insertionPoint1.Normalize() *
                                                                       insertionPoint1.GetLength();
-                                            bottomRight = (curveTrabsform.GetEndPoint(1)) +
+                                            bottomRight = (curveTransform.GetEndPoint(1)) +
                                                                           insertionPoint1.Normalize() *
                                                                           insertionPoint1.GetLength();
 
@@ -654,8 +654,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                         {
 
 
-                                            if (!arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) &&
-                                                !arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTrabsform.GetEndPoint(1))
+                                            if (!arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTransform.GetEndPoint(0)) &&
+                                                !arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTransform.GetEndPoint(1))
 
                                             )
                                             {
@@ -671,27 +671,27 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                                                 }
 
 
-                                                var result = curveTrabsform.Project(arcPoints.ElementAt(i1));
+                                                var result = curveTransform.Project(arcPoints.ElementAt(i1));
 
                                                 if (result != null && result.Distance < 1e-6)
-                                                    listscopeBoxArcs.Add(itemPoint);
+                                                    linePoints.Add(itemPoint);
                                             }
                                         }
 
                                         // Unlike the spline branch, this one has no empty check.
                                         // If no tessellated point lies on the curve, First()
                                         // throws, and the catch above reports it.
-                                        if ((topLeft - listscopeBoxArcs.First()).GetLength() >
-                                           (topLeft - listscopeBoxArcs.Last()).GetLength())
-                                            listscopeBoxArcs.Reverse();
+                                        if ((topLeft - linePoints.First()).GetLength() >
+                                           (topLeft - linePoints.Last()).GetLength())
+                                            linePoints.Reverse();
 
-                                        listscopeBoxArcs.Insert(0, topLeft);
-                                        listscopeBoxArcs.Add(bottomRight);
+                                        linePoints.Insert(0, topLeft);
+                                        linePoints.Add(bottomRight);
 
                                         lines.Add(new AreaLine()
                                         {
                                             TypeLine = TypeLine.Line,
-                                            Points = listscopeBoxArcs
+                                            Points = linePoints
                                         });
                                     }
                                 }
@@ -748,22 +748,22 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             // and the area lines use scaled ones. With the current factor of 1 the two match.
             for (var k = 0; Areas.Count > k; k++)
             {
-                var vvv = Areas.ElementAt(k);
-                if (vvv != null && vvv.Centred != null)
+                var areaObject = Areas.ElementAt(k);
+                if (areaObject != null && areaObject.Centred != null)
                 {
-                    vvv.Centred *= ScaleKooficient;
+                    areaObject.Centred *= ScaleKooficient;
                 }
-                for (var k1 = 0; vvv.AreaLines.Count > k1; k1++)
+                for (var k1 = 0; areaObject.AreaLines.Count > k1; k1++)
                 {
-                    var area = vvv.AreaLines.ElementAt(k1);
-                    for (var k2 = 0; area.Count > k2; k2++)
+                    var areaLines = areaObject.AreaLines.ElementAt(k1);
+                    for (var k2 = 0; areaLines.Count > k2; k2++)
                     {
-                        var ar = area.ElementAt(k2);
-                        for (var k3 = 0; ar.Points.Count > k3; k3++)
+                        var areaLine = areaLines.ElementAt(k2);
+                        for (var k3 = 0; areaLine.Points.Count > k3; k3++)
                         {
-                            if (ar.Points[k3] != null)
+                            if (areaLine.Points[k3] != null)
                             {
-                                ar.Points[k3] *= ScaleKooficient;
+                                areaLine.Points[k3] *= ScaleKooficient;
                             }
                         }
 
@@ -850,16 +850,16 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         /// Создает блок помещения
         /// </summary>
         /// <returns>Возвращает созданный блок</returns>
-        private BlockBase CreateAreaBlock(ProjectType projectType, ViewPlan view, Transform x, XYZ vv, Autodesk.Revit.DB.Area ar)
+        private BlockBase CreateAreaBlock(ProjectType projectType, ViewPlan view, Transform x, XYZ offset, Autodesk.Revit.DB.Area area)
         {
             // Throws if the area has no location point. Areas without one are filtered out earlier
             // by the area-value check.
-            var point = (ar.Location as LocationPoint)?.Point;
+            var point = (area.Location as LocationPoint)?.Point;
             // vectorDiff is the transformed location minus the original one, so point + vectorDiff
-            // is the location under t. Then vv moves it onto the sheet.
+            // is the location under t. Then offset moves it onto the sheet.
             var line = Line.CreateBound(view.CropBox.Min, point).CreateTransformed(x);
             var vectorDiff = (line.GetEndPoint(1) - point).Normalize() * (line.GetEndPoint(1) - point).GetLength();
-            var vectorMove = vv.Normalize() * vv.GetLength();
+            var vectorMove = offset.Normalize() * offset.GetLength();
             XYZ insertionPoint;
             if (isRotateNorth)
             {
@@ -892,7 +892,7 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                     break;
             }
 
-            blockBase.SetParameterFromProject(doc, ar);
+            blockBase.SetParameterFromProject(doc, area);
 
             return blockBase;
         }
@@ -1065,11 +1065,11 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             // mode is not 3. Otherwise it returns a box made from the crop corners.
             var scopeMask = view.get_Parameter(BuiltInParameter.VIEWER_VOLUME_OF_INTEREST_CROP).AsElementId();
 
-            var visChop = view.get_Parameter(BuiltInParameter.VIEWER_MODE).AsInteger();
+            var viewerMode = view.get_Parameter(BuiltInParameter.VIEWER_MODE).AsInteger();
 
             if (scopeMask == null || scopeMask == ElementId.InvalidElementId)
             {
-                if (visChop != 3)
+                if (viewerMode != 3)
                 {
                     var curveLoop = view.GetCropRegionShapeManager().GetCropShape().FirstOrDefault();
                     var curves = new List<Curve>();
@@ -1130,11 +1130,11 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
         /// inside it. The loop that Revit returns around the existing boundaries is then the
         /// combined outline.
         /// </summary>
-        private AreaObject GetAreaCurves(ViewPlan view, List<BoundarySegment> boundares, Transform x, XYZ vv)
+        private AreaObject GetAreaCurves(ViewPlan view, List<BoundarySegment> boundares, Transform x, XYZ offset)
         {
-            var pointsss = boundares.SelectMany(e => e.GetCurve().Tessellate());
-            var minPoint = new XYZ(pointsss.Min(e => e.X), pointsss.Min(e => e.Y), 0);
-            var maxPoint = new XYZ(pointsss.Max(e => e.X), pointsss.Max(e => e.Y), 0);
+            var points = boundares.SelectMany(e => e.GetCurve().Tessellate());
+            var minPoint = new XYZ(points.Min(e => e.X), points.Min(e => e.Y), 0);
+            var maxPoint = new XYZ(points.Max(e => e.X), points.Max(e => e.Y), 0);
             var v1 = XYZ.BasisX.Negate() * 10000 + XYZ.BasisY.Negate() * 10000;
             var v2 = XYZ.BasisX * 10000 + XYZ.BasisY * 10000;
             var p1 = minPoint + v1;
@@ -1181,10 +1181,10 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 var lines = new List<AreaLine>();
                 for (var j = 0; boundary.Count > j; j++)
                 {
-                    var id = doc.GetElement(boundary.ElementAt(j).ElementId);
+                    var element = doc.GetElement(boundary.ElementAt(j).ElementId);
                     var curve = boundary.ElementAt(j).GetCurve();
-                    var curveTrabsform = curve.CreateTransformed(x);
-                    if (id is ModelArc modelArc)
+                    var curveTransform = curve.CreateTransformed(x);
+                    if (element is ModelArc modelArc)
                     {
                         var c1 = modelArc.GetCurve();
                         double bulge = GetBulge(curve, c1);
@@ -1194,16 +1194,16 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                         {
                             p = new List<XYZ>()
                             {
-                                tRotate.OfPoint(curveTrabsform.GetEndPoint(0)+vv),
-                                tRotate.OfPoint(curveTrabsform.GetEndPoint(1)+vv)
+                                tRotate.OfPoint(curveTransform.GetEndPoint(0)+offset),
+                                tRotate.OfPoint(curveTransform.GetEndPoint(1)+offset)
                             };
                         }
                         else
                         {
                             p = new List<XYZ>()
                             {
-                                curveTrabsform.GetEndPoint(0)+vv,
-                                curveTrabsform.GetEndPoint(1)+vv
+                                curveTransform.GetEndPoint(0)+offset,
+                                curveTransform.GetEndPoint(1)+offset
                             };
                         }
 
@@ -1214,23 +1214,23 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                             Bulge = bulge
                         });
                     }
-                    else if (id is ModelLine modelLine)
+                    else if (element is ModelLine modelLine)
                     {
                         var p = new List<XYZ>();
                         if (isRotateNorth)
                         {
                             p = new List<XYZ>()
                             {
-                                tRotate.OfPoint(curveTrabsform.GetEndPoint(0)+vv.Normalize()*vv.GetLength()),
-                                tRotate.OfPoint(curveTrabsform.GetEndPoint(1)+vv.Normalize()*vv.GetLength())
+                                tRotate.OfPoint(curveTransform.GetEndPoint(0)+offset.Normalize()*offset.GetLength()),
+                                tRotate.OfPoint(curveTransform.GetEndPoint(1)+offset.Normalize()*offset.GetLength())
                             };
                         }
                         else
                         {
                             p = new List<XYZ>()
                             {
-                                curveTrabsform.GetEndPoint(0)+vv.Normalize()*vv.GetLength(),
-                                curveTrabsform.GetEndPoint(1)+vv.Normalize()*vv.GetLength()
+                                curveTransform.GetEndPoint(0)+offset.Normalize()*offset.GetLength(),
+                                curveTransform.GetEndPoint(1)+offset.Normalize()*offset.GetLength()
                             };
                         }
 
@@ -1240,116 +1240,116 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                             Points = p
                         });
                     }
-                    else if (id is ModelHermiteSpline modelHermiteSpline)
+                    else if (element is ModelHermiteSpline modelHermiteSpline)
                     {
                         var arcPoints = new List<XYZ>(modelHermiteSpline.GetCurve().CreateTransformed(x).Tessellate());
-                        var listscopeBoxArcs = new List<XYZ>();
+                        var linePoints = new List<XYZ>();
                         XYZ topLeft;
                         XYZ bottomRight;
                         if (isRotateNorth)
                         {
-                            topLeft = tRotate.OfPoint(curveTrabsform.GetEndPoint(0)
-                                                      + vv.Normalize() * vv.GetLength());
-                            bottomRight = tRotate.OfPoint(curveTrabsform.GetEndPoint(1)
-                                                          + vv.Normalize() * vv.GetLength());
+                            topLeft = tRotate.OfPoint(curveTransform.GetEndPoint(0)
+                                                      + offset.Normalize() * offset.GetLength());
+                            bottomRight = tRotate.OfPoint(curveTransform.GetEndPoint(1)
+                                                          + offset.Normalize() * offset.GetLength());
                         }
                         else
                         {
-                            topLeft = curveTrabsform.GetEndPoint(0)
-                                      + vv.Normalize() * vv.GetLength();
-                            bottomRight = curveTrabsform.GetEndPoint(1)
-                                          + vv.Normalize() * vv.GetLength();
+                            topLeft = curveTransform.GetEndPoint(0)
+                                      + offset.Normalize() * offset.GetLength();
+                            bottomRight = curveTransform.GetEndPoint(1)
+                                          + offset.Normalize() * offset.GetLength();
                         }
 
                         foreach (var item in arcPoints)
                         {
                             // Проверяем точку попадает ли она на заданый отрезок
-                            if (!(item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) ||
-                                  !item.IsAlmostEqualTo(curveTrabsform.GetEndPoint(1)))) continue;
+                            if (!(item.IsAlmostEqualTo(curveTransform.GetEndPoint(0)) ||
+                                  !item.IsAlmostEqualTo(curveTransform.GetEndPoint(1)))) continue;
                             // Unlike the other branches, this one always rotates, even when
                             // isRotateNorth is false.
-                            var itemPoint = tRotate.OfPoint(item + vv.Normalize() * vv.GetLength());
-                            var result = curveTrabsform.Project(item);
+                            var itemPoint = tRotate.OfPoint(item + offset.Normalize() * offset.GetLength());
+                            var result = curveTransform.Project(item);
 
                             if (result != null && result.Distance < 1e-6)
-                                listscopeBoxArcs.Add(itemPoint);
+                                linePoints.Add(itemPoint);
                         }
 
                         // Сортируем точки по удаленности от первой точки начального сегмента
-                        if (listscopeBoxArcs.Count > 0)
-                            if ((topLeft - listscopeBoxArcs.First()).GetLength() >
-                              (topLeft - listscopeBoxArcs.Last()).GetLength())
-                                listscopeBoxArcs.Reverse();
+                        if (linePoints.Count > 0)
+                            if ((topLeft - linePoints.First()).GetLength() >
+                              (topLeft - linePoints.Last()).GetLength())
+                                linePoints.Reverse();
 
                         // Добавляем начальную точку
-                        listscopeBoxArcs.Insert(0, topLeft);
+                        linePoints.Insert(0, topLeft);
                         // Добавляем конечную точку
-                        listscopeBoxArcs.Add(bottomRight);
+                        linePoints.Add(bottomRight);
 
                         lines.Add(new AreaLine()
                         {
                             TypeLine = TypeLine.Line,
-                            Points = listscopeBoxArcs
+                            Points = linePoints
                         });
                     }
-                    else if (id is ModelCurve modelCurve)
+                    else if (element is ModelCurve modelCurve)
                     {
                         var arcPoints = new List<XYZ>(modelCurve.GetCurve().CreateTransformed(x).Tessellate());
-                        var listscopeBoxArcs = new List<XYZ>();
+                        var linePoints = new List<XYZ>();
                         XYZ topLeft;
                         XYZ bottomRight;
                         if (isRotateNorth)
                         {
-                            topLeft = tRotate.OfPoint((curveTrabsform.GetEndPoint(0)) +
-                                                      vv.Normalize() * vv.GetLength());
-                            bottomRight = tRotate.OfPoint((curveTrabsform.GetEndPoint(1)) +
-                                                          vv.Normalize() * vv.GetLength());
+                            topLeft = tRotate.OfPoint((curveTransform.GetEndPoint(0)) +
+                                                      offset.Normalize() * offset.GetLength());
+                            bottomRight = tRotate.OfPoint((curveTransform.GetEndPoint(1)) +
+                                                          offset.Normalize() * offset.GetLength());
                         }
                         else
                         {
-                            topLeft = (curveTrabsform.GetEndPoint(0)) +
-                                      vv.Normalize() * vv.GetLength();
-                            bottomRight = (curveTrabsform.GetEndPoint(1)) +
-                                          vv.Normalize() * vv.GetLength();
+                            topLeft = (curveTransform.GetEndPoint(0)) +
+                                      offset.Normalize() * offset.GetLength();
+                            bottomRight = (curveTransform.GetEndPoint(1)) +
+                                          offset.Normalize() * offset.GetLength();
                         }
 
                         for (var i1 = 0; arcPoints.Count > i1; i1++)
                         {
 
 
-                            if (arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTrabsform.GetEndPoint(0)) ||
-                                  !arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTrabsform.GetEndPoint(1))
+                            if (arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTransform.GetEndPoint(0)) ||
+                                  !arcPoints.ElementAt(i1).IsAlmostEqualTo(curveTransform.GetEndPoint(1))
 
                             )
                             {
-                                var itemPoint = tRotate.OfPoint(arcPoints.ElementAt(i1) + vv.Normalize() * vv.GetLength());
-                                var result = curveTrabsform.Project(arcPoints.ElementAt(i1));
+                                var itemPoint = tRotate.OfPoint(arcPoints.ElementAt(i1) + offset.Normalize() * offset.GetLength());
+                                var result = curveTransform.Project(arcPoints.ElementAt(i1));
 
                                 if (result != null && result.Distance < 1e-6)
-                                    listscopeBoxArcs.Add(itemPoint);
+                                    linePoints.Add(itemPoint);
                             }
                         }
 
 
-                        if ((topLeft - listscopeBoxArcs.First()).GetLength() >
-                           (topLeft - listscopeBoxArcs.Last()).GetLength())
-                            listscopeBoxArcs.Reverse();
+                        if ((topLeft - linePoints.First()).GetLength() >
+                           (topLeft - linePoints.Last()).GetLength())
+                            linePoints.Reverse();
 
-                        listscopeBoxArcs.Insert(0, topLeft);
-                        listscopeBoxArcs.Add(bottomRight);
+                        linePoints.Insert(0, topLeft);
+                        linePoints.Add(bottomRight);
 
                         lines.Add(new AreaLine()
                         {
                             TypeLine = TypeLine.Line,
-                            Points = listscopeBoxArcs
+                            Points = linePoints
                         });
                     }
                 }
 
                 // The unscaled box centre is moved through the transform by using the end point of
-                // a line, which is the same as x.OfPoint(center2). Then vv is added.
+                // a line, which is the same as x.OfPoint(center2). Then offset is added.
                 var center2 = (minPoint + maxPoint) * 0.5;
-                var vector = (Line.CreateBound(center2 + XYZ.BasisX, center2)).CreateTransformed(x).GetEndPoint(1) + vv;
+                var vector = (Line.CreateBound(center2 + XYZ.BasisX, center2)).CreateTransformed(x).GetEndPoint(1) + offset;
 
                 areaObject.Centred = vector;
                 areaObject.AreaLines.Add(lines);
@@ -1359,15 +1359,15 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 }
                 for (var k1 = 0; areaObject.AreaLines.Count > k1; k1++)
                 {
-                    var area1 = areaObject.AreaLines.ElementAt(k1);
-                    for (var k2 = 0; area1.Count > k2; k2++)
+                    var areaLines = areaObject.AreaLines.ElementAt(k1);
+                    for (var k2 = 0; areaLines.Count > k2; k2++)
                     {
-                        var ar = area1.ElementAt(k2);
-                        for (var k3 = 0; ar.Points.Count > k3; k3++)
+                        var areaLine = areaLines.ElementAt(k2);
+                        for (var k3 = 0; areaLine.Points.Count > k3; k3++)
                         {
-                            if (ar.Points[k3] != null)
+                            if (areaLine.Points[k3] != null)
                             {
-                                ar.Points[k3] *= ScaleKooficient;
+                                areaLine.Points[k3] *= ScaleKooficient;
                             }
                         }
 
