@@ -47,36 +47,35 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
                 // Every viewport conversion below uses the first sheet entry only, so a sheet with
                 // no title block makes ElementAt(0) throw and ends in the catch.
                 IEnumerable<SheetData> sheetDatas = GetSheetData();
-                var doc = new DxfDocument();
+                var dxf = new DxfDocument();
                 //Viewport
-                List<ViewportData> view = GetViewPorts(sheetDatas.ElementAt(0).Viewports, sheetDatas.ElementAt(0).PointZero);
-                string folderExport = new FileInfo(path).DirectoryName;
+                List<ViewportData> viewportDatas = GetViewPorts(sheetDatas.ElementAt(0).Viewports, sheetDatas.ElementAt(0).PointZero);
                 int i = 0;
 
-                for (; view.Count() > i; i++)
+                for (; viewportDatas.Count() > i; i++)
                 {
-                    view[i].CreateLwPolylines(doc, projectType);
+                    viewportDatas[i].CreateLwPolylines(dxf, projectType);
                     // Only the last area-plan viewport inserts the DWFX content, and only after
                     // its own polylines, so it is written once per file.
-                    if (i == view.Count() - 1)
+                    if (i == viewportDatas.Count() - 1)
                     {
-                        view[i].InsertDWFX(doc, path);
+                        viewportDatas[i].InsertDWFX(dxf, path);
                     }
                     // Entries are cleared as they are drawn so the viewport data can be released
                     // before the frames are built.
-                    view[i] = null;
+                    viewportDatas[i] = null;
                 }
-                view = null;
+                viewportDatas = null;
                 foreach (var sheetData in sheetDatas)
                 {
                     // Scale is fixed at 100, which makes ScaleKooficient 1 in SheetData; a
                     // different value would rescale every frame point and the block insert.
                     int scale = 100;
-                    sheetData.CreatePolyLine(projectType, scale, doc);
-                    sheetData.PlaceFrameBlock(doc, projectType, scale, sheet);
+                    sheetData.CreatePolyLine(projectType, scale, dxf);
+                    sheetData.PlaceFrameBlock(dxf, projectType, scale, sheet);
                 }
-                doc.Save(path);
-                return doc;
+                dxf.Save(path);
+                return dxf;
             }
             catch (Exception ex)
             {
