@@ -396,8 +396,8 @@ namespace Zenvavan.TalvaVel.Tools.Export.Model
             {
                 // The pivot is only computed here when a base point has a north/south parameter.
                 // If none does, the block below computes the same pivot anyway.
-                var projectBasePoints = new FilteredElementCollector(doc).OfClass(typeof(BasePoint)).ToElements().FirstOrDefault(e => e.get_Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM) != null);
-                if (projectBasePoints != null)
+                var projectBasePoint = new FilteredElementCollector(doc).OfClass(typeof(BasePoint)).ToElements().FirstOrDefault(e => e.get_Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM) != null);
+                if (projectBasePoint != null)
                 {
                     var pMin = new XYZ(0, 0, 0);
 
